@@ -1,0 +1,11 @@
+using static galdevel.ClassEnums;
+
+namespace galdevel
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class Devices
+    {
+    }
+}
