@@ -15,4 +15,14 @@ namespace galdevel
         }
 
     }
+
+    [Serializable]
+    public class DeviceStatus
+    {
+    }
+
+    [Serializable]
+    public class DeviceState
+    {
+    }
 }
