@@ -21,29 +21,20 @@ namespace galdevel
         {
             List<EvtelinSyslogEventClass> syslogEvents = new();
             long totalRecords = 0;
+            string connectionString = _configuration.GetConnectionString("DefaultConnection");
 
-            // The using block disposes the connection on every exit, including exceptions from
-            // OpenAsync or the query.
-            using (var connection = new SqlConnection(_configuration.GetConnectionString("DefaultConnection")))
+            // The using block disposes the connection on every exit; a server that cannot be
+            // reached throws from OpenAsync to the caller.
+            using (var connection = new SqlConnection(connectionString))
             {
                 await connection.OpenAsync();
 
-                using (var command = new SqlCommand("select count(*) from events", connection))
-                {
-                    var result = await command.ExecuteScalarAsync();
-                    // Convert.ToInt64 turns the boxed scalar count into a long.
-                    totalRecords = Convert.ToInt64(result);
-                }
-
-                // The page always holds exactly pageSize default events, and a zero or negative
-                // pageSize yields an empty list.
-                for (int i = 0; i < pageSize; i++)
-                {
-                    syslogEvents.Add(new EvtelinSyslogEventClass());
-                }
-                // The returned total is always 100; the count read above is replaced before
-                // returning.
-                totalRecords = 100;
+                // GetSyslogEvents selects the window's events newest first, and gives null when its
+                // query fails. Pages are counted from 0, as DBRetrieveData counts them.
+                List<EvtelinSyslogEventClass> windowEvents = (await DBSyslogEventView.GetSyslogEvents(connectionString, null, DateTime.Now, predefinedReportTime, Message: filter ?? ""))?.ToList()
+                    ?? throw new InvalidOperationException("The syslog events could not be read.");
+                syslogEvents = windowEvents.Skip(pageNumber * pageSize).Take(pageSize).ToList();
+                totalRecords = windowEvents.Count;
                 return (syslogEvents, totalRecords);
             }
         }

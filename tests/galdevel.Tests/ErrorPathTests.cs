@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Data.SqlClient;
+using Microsoft.Extensions.Configuration;
 
 namespace galdevel.Tests
 {
@@ -56,6 +57,10 @@ namespace galdevel.Tests
             Assert.Throws<SqlException>(() => DBMonitors.DBgetMonitorCountsByMonitorStatus(down, MonitorStatus.Down));
             await Assert.ThrowsAsync<SqlException>(() => DBSyslogEventView.GetSyslogEventsCountsByTimeRange(down, StandInFixture.Time));
             Assert.Throws<SqlException>(() => DBRetrieveData.RetrieveDatasetMSSql("select eventid from events", 0, 10, "", down));
+            var configuration = new ConfigurationBuilder()
+                .AddInMemoryCollection(new Dictionary<string, string?> { ["ConnectionStrings:DefaultConnection"] = down })
+                .Build();
+            await Assert.ThrowsAsync<SqlException>(() => new SyslogEventService(configuration).GetSyslogEventsAsync(0, 10, PredefinedReportTime.Last24Hours));
         }
 
         [Fact]
