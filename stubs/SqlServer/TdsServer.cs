@@ -78,7 +78,7 @@ public sealed class TdsServer : IDisposable
                     await WriteMessageAsync(stream, reply);
                 }
             }
-            catch (Exception e) when (e is not OutOfMemoryException)
+            catch (Exception e)
             {
                 if (e is not IOException)
                 {
@@ -217,7 +217,7 @@ public sealed class TdsServer : IDisposable
                 WriteDone(w, countsChanges ? DoneCount : (ushort)0, 0, Math.Max(0, result.RecordsAffected));
             }
         }
-        catch (Exception e) when (e is not OutOfMemoryException)
+        catch (Exception e)
         {
             w = new BinaryWriter(new MemoryStream());
             WriteError(w, e.Message);
