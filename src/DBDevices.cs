@@ -16,8 +16,7 @@ namespace galdevel
     {
         /// <summary>
         /// Returns every mappable row, an empty list when the table has no rows, and null when
-        /// opening, querying or mapping throws, because the inner catch swallows the error without
-        /// logging.
+        /// opening, querying or mapping throws; the inner catch logs the error.
         /// </summary>
         public static List<Device> DBGetAllDevices(string mConnectionsString)
         {
@@ -63,6 +62,7 @@ namespace galdevel
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine("Error in DBGetAllDevices " + ex.ToString());
                     return null;
                 }
             }
@@ -118,6 +118,7 @@ namespace galdevel
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine("Error in DBGetDeviceByIPAddress " + ex.ToString());
                     return null;
                 }
             }
@@ -174,6 +175,7 @@ namespace galdevel
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine("Error in DBGetDeviceByDeviceId " + ex.ToString());
                     return null;
                 }
             }
@@ -228,6 +230,7 @@ namespace galdevel
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine("Error in DBGetDevicesByDeviceGroupId " + ex.ToString());
                     return null;
                 }
             }
@@ -286,6 +289,7 @@ namespace galdevel
                 }
                 catch (Exception ex)
                 {
+                    Console.WriteLine("Error in DBGetDevicesByDeviceType " + ex.ToString());
                     return null;
                 }
             }

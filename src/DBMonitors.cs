@@ -67,6 +67,7 @@ namespace galdevel
                 }
                 catch (Exception e)
                 {
+                    System.Console.WriteLine("Error in SNMPgetAllMonitorsWithStatusWarning " + e.ToString());
                     return null;
                 }
             }

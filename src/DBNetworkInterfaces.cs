@@ -172,13 +172,11 @@ public class DBNetworkInterfaces
                 }
                 if (row[5] != DBNull.Value)
                 {
-                    // Short conversions throw on values above 32767 and the row becomes null; an
-                    // MTU such as 65535 would be lost this way.
                     network_Interface_With_Stats.IfType = System.Convert.ToInt16(row[5]);
                 }
                 if (row[6] != DBNull.Value)
                 {
-                    network_Interface_With_Stats.IfMTU = System.Convert.ToInt16(row[6]);
+                    network_Interface_With_Stats.IfMTU = System.Convert.ToInt32(row[6]);
                 }
                 if (row[7] != DBNull.Value)
                 {

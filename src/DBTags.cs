@@ -62,10 +62,9 @@ namespace galdevel
                     return listTags;
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // This inner handler returns null and logs nothing, so the outer catch logs
-                    // only failures thrown before this block.
+                    Console.WriteLine("Error in DBTags_Get_All_Tags_Assigned_ToDeviceID " + ex.ToString());
                     return null;
                 }
             }

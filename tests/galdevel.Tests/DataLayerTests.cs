@@ -103,7 +103,7 @@ namespace galdevel.Tests
         public async Task Network_interfaces_of_a_device_and_one_by_id()
         {
             var interfaces = await DBNetworkInterfaces.GetAllNetworkInterfacesByDeviceWithStats(cs, 3232235777);
-            Assert.Equal(new[] { (1L, "Gi0/1"), (2L, "Gi0/2") }, interfaces.Select(i => (i.IfIndex, i.NodeIfName)));
+            Assert.Equal(new[] { (1L, "Gi0/1", 1500), (2L, "Gi0/2", 1500), (3L, "Lo0", 65536) }, interfaces.Select(i => (i.IfIndex, i.NodeIfName, i.IfMTU)));
             Assert.Equal(("", 5000L, 7000L, false), (interfaces[0].NodeIfAlias, interfaces[0].ifInbps, interfaces[0].ifOutbps, interfaces[0].CollectStats));
 
             var uplink = await DBNetworkInterfaces.GetNetworkInterfaceWithStatsByDeviceAndByNetworkInterfaceId(cs, 3232235777, 2);

@@ -25,6 +25,7 @@ INSERT INTO tags_deviceid (tagid, deviceid) VALUES
 INSERT INTO snmpinterfaces (device, nodeid, ifdescr, ifname, ifalias, iftype, ifmtu, ifspeed, ifphysaddress, ifadminstatus, ifoperstatus, iflastchange, statusseverity, statustext, interfacetype, collectstats, ifinbps, ifoutbps) VALUES
     (3232235777, 2, 'GigabitEthernet0/2', 'Gi0/2', 'uplink', 6, 1500, 1000000000, '00:11:22:33:44:02', 1, 2, '12345', 2, 'Down', 1, 1, NULL, 2048),
     (3232235777, 1, 'GigabitEthernet0/1', 'Gi0/1', NULL, 6, 1500, 1000000000, '00:11:22:33:44:01', 1, 1, NULL, 1, 'Up', 0, 0, 5000, 7000),
+    (3232235777, 3, 'Loopback0', 'Lo0', NULL, 24, 65536, 0, NULL, 1, 1, NULL, 1, 'Up', 0, 0, 0, 0),
     (3232235778, 1, 'Port 1', 'p1', NULL, 6, 1500, 100000000, NULL, 1, 1, NULL, 1, 'Up', 0, 1, 10, 20);
 
 INSERT INTO monitorgroups (id, description) VALUES
