@@ -19,7 +19,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             List<DcimDatacenter> mDatacenterList = new List<DcimDatacenter>();
 
@@ -66,7 +65,7 @@ namespace galdevel
                 // null result as possible.
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -79,7 +78,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             DcimDatacenter mDatacenter = new DcimDatacenter();
 
@@ -120,7 +118,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -134,8 +132,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -155,7 +151,7 @@ namespace galdevel
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -168,7 +164,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             List<DcimRack> mRacktList = new List<DcimRack>();
 
@@ -210,7 +205,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -223,7 +218,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             List<DcimRack> mRacktList = new List<DcimRack>();
 
@@ -264,7 +258,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -278,7 +272,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             int dCount = 0;
             DataRow mRow;
@@ -323,7 +316,7 @@ namespace galdevel
                 }
                 return dCount;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return dCount;
             }
@@ -336,7 +329,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             int dCount = 0;
             DataRow mRow;
@@ -382,7 +374,7 @@ namespace galdevel
                 }
                 return dCount;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return dCount;
             }
@@ -395,7 +387,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             DcimRack mRack = new DcimRack();
 
@@ -432,7 +423,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -445,7 +436,6 @@ namespace galdevel
         public static List<DcimRackToDeviceId> DBGetDcimRackToDeviceIdByRackId(string mConnectionsString, string RackId)
 		{
 			string mSql = "";
-			string mErrMess = "";
 			DataSet mDataSet = new DataSet();
 			DcimRackToDeviceId oDevice;
 			List<DcimRackToDeviceId> oDevices = new List<DcimRackToDeviceId>();
@@ -490,7 +480,7 @@ namespace galdevel
 				}
 				return oDevices;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return oDevices;
 			}
@@ -504,7 +494,6 @@ namespace galdevel
 		public static List<DcimRackToMonitorId> DBGetDcimRackToMonitorIdByRackId(string mConnectionsString, string RackId)
 		{
 			string mSql = "";
-			string mErrMess = "";
 			DataSet mDataSet = new DataSet();
 			DcimRackToMonitorId oMonitor;
 			List<DcimRackToMonitorId> oMonitors = new List<DcimRackToMonitorId>();
@@ -548,7 +537,7 @@ namespace galdevel
 				}
 				return oMonitors;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return oMonitors;
 			}
@@ -563,8 +552,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -581,12 +568,12 @@ namespace galdevel
                         // outside every real datacenter as far as the by-datacenter queries are
                         // concerned.
                         mSQLCommend.Parameters.AddWithValue("@datacenterid", Rack.datacenterid ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -600,8 +587,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -612,12 +597,12 @@ namespace galdevel
                     using (SqlCommand mSQLCommend = new SqlCommand(mSql, mSQLconnection))
                     {
                         mSQLCommend.Parameters.AddWithValue("@rackid", Rack.rackid ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -630,8 +615,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -642,12 +625,12 @@ namespace galdevel
                     using (SqlCommand mSQLCommend = new SqlCommand(mSql, mSQLconnection))
                     {
                         mSQLCommend.Parameters.AddWithValue("@datacenterid", DatacenterId ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -661,8 +644,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -674,12 +655,12 @@ namespace galdevel
                     {
                         mSQLCommend.Parameters.AddWithValue("@datacenterid", DatacenterId ?? "");
                         mSQLCommend.Parameters.AddWithValue("@deviceid", DeviceId ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -692,8 +673,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -705,12 +684,12 @@ namespace galdevel
                     {
                         mSQLCommend.Parameters.AddWithValue("@datacenterid", DatacenterId ?? "");
                         mSQLCommend.Parameters.AddWithValue("@deviceid", DeviceId ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -722,8 +701,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
-            DataSet mDataSet = new DataSet();
 
             try
             {
@@ -736,12 +713,12 @@ namespace galdevel
                     using (SqlCommand mSQLCommend = new SqlCommand(mSql, mSQLconnection))
                     {
                         mSQLCommend.Parameters.AddWithValue("@rackid", RackId ?? "");
-                        int dRes = mSQLCommend.ExecuteNonQuery();
+                        mSQLCommend.ExecuteNonQuery();
                         return true;
                     }
                 }
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -754,10 +731,8 @@ namespace galdevel
         public static DcimRackToMonitorId DBGetDcimRackToMonitorIdByRackIdAndMonitorId(string mConnectionsString, string RackId, int MonitorId)
 		{
 			string mSql = "";
-			string mErrMess = "";
 			DataSet mDataSet = new DataSet();
 			DcimRackToMonitorId oMonitor;
-			List<DcimRackToMonitorId> oMonitors = new List<DcimRackToMonitorId>();
 
 			try
 			{
@@ -805,7 +780,7 @@ namespace galdevel
 				}
 				return null;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return null;
 			}
@@ -819,7 +794,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             List<Device> mDeviceList = new List<Device>();
 
@@ -864,7 +838,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }

@@ -19,7 +19,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
             List<DeviceGroupData> mDeviceGroupDataList = new List<DeviceGroupData>();
 
@@ -68,7 +67,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }
@@ -80,7 +79,6 @@ namespace galdevel
         {
             string mSql = "";
 
-            string mErrMess = "";
             DataSet mDataSet = new DataSet();
 
             try
@@ -124,7 +122,7 @@ namespace galdevel
                 }
                 return null;
             }
-            catch (System.Exception oErr)
+            catch (System.Exception)
             {
                 throw;
             }

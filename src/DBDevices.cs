@@ -22,7 +22,6 @@ namespace galdevel
         {
             string sQuery;
             DataSet ds = new DataSet();
-            DataSetData obj = new DataSetData();
             List<Device> Devices = new List<Device> { };
     
             try
@@ -80,7 +79,6 @@ namespace galdevel
         {
             string squery;
             DataSet ds = new DataSet();
-            DataSetData obj = new DataSetData();
             try
             {
                 // The address is a long, so its ToString output holds only digits and an optional
@@ -136,7 +134,6 @@ namespace galdevel
         {
             string squery;
             DataSet ds = new DataSet();
-            DataSetData obj = new DataSetData();
             try
             {
                 squery = "select * from devices where deviceid = @deviceid";
@@ -193,7 +190,6 @@ namespace galdevel
         {
             string sQuery;
             DataSet ds = new DataSet();
-            DataSetData obj = new DataSetData();
             List<Device> Devices = new List<Device> { };
 
             try
@@ -247,7 +243,6 @@ namespace galdevel
         {
             string sQuery;
             DataSet ds = new DataSet();
-            DataSetData obj = new DataSetData();
             List<Device> Devices = new List<Device> { };
 
             try

@@ -21,7 +21,6 @@ namespace galdevel
         {
             string SQLString = "";
             System.Data.DataSet ds = new DataSet();
-            DataSetData dsDatasetStatus = new DataSetData();
             List<MonitorListInfo> listMonitorLists = new List<MonitorListInfo>();
 
             SQLString = "select id, description from monitorgroups";
@@ -82,7 +81,6 @@ namespace galdevel
         {
             string SQLString = "";
             System.Data.DataSet ds = new DataSet();
-            DataSetData dsDatasetStatus = new DataSetData();
 
             // The id is an int, so the concatenated text can only be digits with an optional minus
             // sign.
@@ -147,7 +145,6 @@ namespace galdevel
         {
             string SQLString = "";
             System.Data.DataSet ds = new DataSet();
-            DataSetData dsDatasetStatus = new DataSetData();
             List<MonitorListItem> listMonitorLists = new List<MonitorListItem>();
 
             SQLString = "select monitorid,monitortype,device,description from monitorlist where monitorgroupid = " + ListID.ToString();

@@ -146,7 +146,7 @@ namespace galdevel
                 // query itself as 0.
                 return 0;
             }
-            catch (Exception e) 
+            catch (Exception) 
             { 
                 throw; 
             }
@@ -161,7 +161,6 @@ namespace galdevel
         {
             string strSQL = "";
             DataSet dset = new DataSet();
-            DataSetData dsetdata = new DataSetData();
             List<MonitorConfiguration> monrows = new List<MonitorConfiguration>();
 
             // The column order in this select must match MonitorColumns, because
@@ -207,7 +206,7 @@ namespace galdevel
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -222,7 +221,6 @@ namespace galdevel
         {
             string strSQL = "";
             DataSet dset = new DataSet();
-            DataSetData dsetdata = new DataSetData();
             List<MonitorConfiguration> monrows = new List<MonitorConfiguration>();
 
             strSQL = "Select id as 'Id', device as 'Device', oid as 'OID', description as 'Description', interval as 'Interval', active as 'Active', legend as 'Legend', datatype as 'Datatype', enablethreshold as 'Enable Threshold', thresholdvalue as 'Threshold Value', thresholdchecktype as 'Threshold Check Type', thresholdalarmcount as 'Threshold Alarmcount', enableclearthreshold as 'Enable Clear Threshold', clearthresholdvalue as 'Clear Threshold Value', alertseveritylevel as 'Alert Severity Level', Statusseverity, Statustext, lastvalue, lasttextvalue,monitortype, monitoragent, thresholdstrvalue, clearthresholdstrvalue, ValueScale, ValueScaleType, wql, enablenotification, notificationlistid from snmpmonitors with (NOLOCK)";
@@ -263,7 +261,7 @@ namespace galdevel
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -278,7 +276,6 @@ namespace galdevel
         {
             string strSQL = "";
             DataSet dset = new DataSet();
-            DataSetData dsetdata = new DataSetData();
 
             strSQL = "Select id as 'Id', device as 'Device', oid as 'OID', description as 'Description', interval as 'Interval', active as 'Active', legend as 'Legend', datatype as 'Datatype', enablethreshold as 'Enable Threshold', thresholdvalue as 'Threshold Value', thresholdchecktype as 'Threshold Check Type', thresholdalarmcount as 'Threshold Alarmcount', enableclearthreshold as 'Enable Clear Threshold', clearthresholdvalue as 'Clear Threshold Value', alertseveritylevel as 'Alert Severity Level', Statusseverity, Statustext, lastvalue, lasttextvalue,monitortype, monitoragent, thresholdstrvalue, clearthresholdstrvalue, ValueScale, ValueScaleType, wql, enablenotification, notificationlistid from snmpmonitors with (NOLOCK) where id = " + MonitorId.ToString();
 
@@ -330,7 +327,7 @@ namespace galdevel
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }
@@ -346,7 +343,6 @@ namespace galdevel
             string strSQL = "";
             string strType = "";
             DataSet dset = new DataSet();
-            DataSetData dsetdata = new DataSetData();
             List<MonitorConfiguration> monrows = new List<MonitorConfiguration>();
 
             try
@@ -407,7 +403,7 @@ namespace galdevel
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw;
             }

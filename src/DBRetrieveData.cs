@@ -23,7 +23,6 @@ namespace galdevel
             long sqlRecordCount = 0;
             long totalPages = 0;
             int startRow = 0;
-            int RowCounter = 0;
 
             try
             {
@@ -91,7 +90,7 @@ namespace galdevel
                                 // Fill skips startRow rows on the client side, so the server still
                                 // runs the full query. The table is named "eventlog" whatever the
                                 // query is.
-                                RowCounter = objMSSQLDataAdapter.Fill(ds, startRow, PageSize, "eventlog");
+                                objMSSQLDataAdapter.Fill(ds, startRow, PageSize, "eventlog");
                             }
                             else
                             {
