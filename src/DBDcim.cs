@@ -79,7 +79,7 @@ namespace galdevel
             string mSql = "";
 
             DataSet mDataSet = new DataSet();
-            DcimDatacenter mDatacenter = new DcimDatacenter();
+            DcimDatacenter mDatacenter;
 
             try
             {
@@ -388,7 +388,7 @@ namespace galdevel
             string mSql = "";
 
             DataSet mDataSet = new DataSet();
-            DcimRack mRack = new DcimRack();
+            DcimRack mRack;
 
             try
             {

@@ -436,7 +436,7 @@ namespace galdevel
                 // The columns read without a DBNull check must never be null in the database, or
                 // Convert throws InvalidCastException and the whole list query fails.
                 mon.MonitorID = Convert.ToInt32(monrow[(int)MonitorColumns.colMonitorID]);
-                mon.Device = Convert.ToInt64((monrow[(int)MonitorColumns.colDevice]));
+                mon.Device = Convert.ToInt64(monrow[(int)MonitorColumns.colDevice]);
                 mon.OID = Convert.ToString(monrow[(int)MonitorColumns.colOID]);
                 mon.Description = Convert.ToString(monrow[(int)MonitorColumns.colDescription]);
                 mon.Interval = Convert.ToInt32(monrow[(int)MonitorColumns.colInterval]);

@@ -14,7 +14,7 @@ public class DBNetworkInterfaces
     /// </summary>
     public static async Task<Network_Interface_with_stats> GetNetworkInterfaceWithStatsByDeviceAndByNetworkInterfaceId(string mConnectionString, long Device, long NetworkInterfaceId)
     {
-        Network_Interface_with_stats network_Interface_With_Stats = new Network_Interface_with_stats();
+        Network_Interface_with_stats network_Interface_With_Stats;
         try
         {
             DataSetData? data = await DBGetNetworkInterfaceByDeviceAndByNetworkInterfaceIdWithStats(mConnectionString, Device, NetworkInterfaceId);

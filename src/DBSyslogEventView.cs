@@ -23,7 +23,7 @@ namespace galdevel
             // being written. Events whose device matches no devices.ipaddress are dropped by the
             // inner join.
             var sql = "select devices.hostname as 'Hostname', count(evt.logmessage) as 'EventCount' from events as evt with (NOLOCK) inner join devices on devices.ipaddress = device\r\n\t\t\t\t\t\t\tWHERE evt.timecollected between <VIEWSQLFROMTIME> and <VIEWSQLTOTIME> and evt.severity between 0 and 7 group by devices.hostname order by 'EventCount' desc";
-            ReportTime rT = new ReportTime();
+            ReportTime rT;
             List<EvtelinSyslogCountEventClass> eventcounts = new List<EvtelinSyslogCountEventClass>();
             try
             {
@@ -98,8 +98,7 @@ namespace galdevel
                             ORDER BY 
                             [Time of day] ASC;
                 """;
-                ReportTime rT = new ReportTime();
-                rT = ReportClass.SetPredefinedReportTime(TimeRange, Time);
+                ReportTime rT = ReportClass.SetPredefinedReportTime(TimeRange, Time);
                 string SQLTOTIME = rT.TimeTo.ToString();
                 string SQLFROMTIME = rT.TimeFrom.ToString();
 
@@ -165,7 +164,7 @@ namespace galdevel
             // The column positions matter to the mapper below: it reads 0, 3, 4, 5, 7, 8 and 9,
             // where column 9 is evt.event rather than logmessage.
             var sql = "SELECT \r\n                            convert(char(36),evt.eventid),\r\n                            evt.parentid,\r\n                            evt.childid, \r\n                            dateadd(second,evt.timecollected,'1/1/1970') as 'Log Time',\r\n                            dbo.inet_ntoa(evt.device),\r\n                            devices.hostname as 'Hostname',\r\n                            evt.name,\r\n                            evt.severity,\r\n                            evt.facility,\r\n                            evt.event,\r\n                            evt.logmessage,\r\n                            evt.devicetype,\r\n                            evt.eventcount,\r\n                            evt.status,\r\n                            evt.msgid,\r\n                            dateadd(second,evt.acktime,'1/1/1970') as 'acktime',\r\n                            evt.ackuser,\r\n                            evt.source,\r\n                            evt.category,\r\n                            evt.eventuser,\r\n                            evt.eventcode\r\n                            FROM events as evt with (NOLOCK) inner join devices on devices.ipaddress = device\r\n                            inner join severitytypes on evt.severity = severitytypes.severity\r\n                            WHERE evt.timecollected between <VIEWSQLFROMTIME> and <VIEWSQLTOTIME>\r\n                            and evt.severity between 0 and 7 <VIEWSQLDEVICE> <VIEWSQLMESSAGE> ORDER BY evt.timecollected desc";
-            ReportTime rT = new ReportTime();
+            ReportTime rT;
             List<EvtelinSyslogEventClass> syslogevents = new List<EvtelinSyslogEventClass>();
             try
             {

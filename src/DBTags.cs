@@ -86,10 +86,10 @@ namespace galdevel
             {
                 TagData m = new TagData();
                 // TagID is kept as text whatever its column type is. A DBNull id becomes "".
-                m.TagID = (tagrow[0]).ToString();
+                m.TagID = tagrow[0].ToString();
                 
                 if (tagrow[1] !=  DBNull.Value) {
-                    m.TagName = (tagrow[1]).ToString();
+                    m.TagName = tagrow[1].ToString();
                 } else
                 {
                     m.TagName = "";
@@ -97,7 +97,7 @@ namespace galdevel
 
                 if (tagrow[2] != DBNull.Value)
                 {
-                    m.TagDescription = (tagrow[2]).ToString();
+                    m.TagDescription = tagrow[2].ToString();
                 }
                 else
                 {

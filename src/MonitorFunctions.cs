@@ -16,7 +16,7 @@ namespace galdevel
         /// </summary>
         public static List<MonitorAvailabilityInfo> getAllMonitorsWithStatusWarning(string mConnectionsString)
         {
-            DataSetData ds = new DataSetData();
+            DataSetData ds;
             List<MonitorAvailabilityInfo> listMonitors = new List<MonitorAvailabilityInfo>();
 
             try

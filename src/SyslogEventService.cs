@@ -19,8 +19,8 @@ namespace galdevel
 
         public async Task<(List<EvtelinSyslogEventClass> syslogEvents, long totalRecords)> GetSyslogEventsAsync(int pageNumber, int pageSize, PredefinedReportTime predefinedReportTime, string? filter = null)
         {
-            List<EvtelinSyslogEventClass> syslogEvents = new();
-            long totalRecords = 0;
+            List<EvtelinSyslogEventClass> syslogEvents;
+            long totalRecords;
             string connectionString = _configuration.GetConnectionString("DefaultConnection");
 
             // The using block disposes the connection on every exit; a server that cannot be
